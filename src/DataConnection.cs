@@ -1,0 +1,117 @@
+using System;
+using System.Data;
+using System.Data.Odbc;
+using System.Xml.Serialization;
+using System.Collections;
+using System.Windows.Forms;
+using MySql.Data.MySqlClient;
+
+namespace ObdeRa {
+	public class DataConnection {
+
+		private string serverName = "";
+		private string databaseName = "";
+		private string mysqlUserName = "";
+		private string mysqlPassword = "";
+		private ArrayList parameters = new ArrayList();
+
+
+		//Constructors-------------------------------------------------------------------
+		public DataConnection(string pServerName,string pDatabaseName,string pMysqlUserName,string pMysqlPassword){
+			serverName=pServerName;
+			databaseName=pDatabaseName;
+			mysqlUserName=pMysqlUserName;
+			mysqlPassword=pMysqlPassword;
+		} 
+
+		public void AddBinaryParameter(Object parameter){
+			parameters.Add(parameter);
+		}
+
+		/// <summary>
+		/// Values queued by AddBinaryParameter are bound as ?param1, ?param2 and so on, in the
+		/// order they were added, so the SQL must use those names. With three queued values the
+		/// names run up to ?param3.
+		/// </summary>
+		private void Prepare(MySqlCommand cmd){
+			if(parameters.Count>0){
+				for(int i=0;i<parameters.Count;i++){
+					cmd.Parameters.Add("?param"+(i+1),parameters[i]);
+				}
+				// The queue is cleared after binding, so the values apply to the next command
+				// only. With nothing queued, the command runs unprepared.
+				cmd.Prepare();
+				parameters.Clear();
+			}
+		}
+
+		///<summary>Gets a new adapter with the select command specified.</summary>
+		public MySqlDataAdapter CreateNewAdapter(MySqlCommand cmd) {
+			// An adapter built from a command has only its SelectCommand set, so the other null
+			// checks normally skip. The timeout of 100000 is in seconds.
+			MySqlDataAdapter adapter=new MySqlDataAdapter(cmd);
+			if(adapter.InsertCommand!=null){
+				adapter.InsertCommand.CommandTimeout=100000;
+			}
+			if(adapter.SelectCommand!=null){
+				adapter.SelectCommand.CommandTimeout=100000;
+			}
+			if(adapter.UpdateCommand!=null){
+				adapter.UpdateCommand.CommandTimeout=100000;
+			}
+			return adapter;
+		}
+
+		public DataTable GetTable(string command) {
+			//the code below is all highly fragile, so use caution
+			string connectionString = "Server=" + serverName + ";Database=" + databaseName + ";User ID=" + mysqlUserName + ";Password=" + mysqlPassword + ";CharSet=utf8";
+			MySqlConnection myCon;
+			myCon = new MySqlConnection(connectionString);
+			MySqlCommand myCom;
+			myCom = new MySqlCommand(command);
+			myCom.Connection = myCon;
+			MySqlDataAdapter adapter = CreateNewAdapter(myCom);
+			myCon.Open();
+			// Prepare comes after Open because preparing a command needs an open connection.
+			Prepare(myCom);
+			DataTable table = new DataTable();
+			adapter.Fill(table);
+			myCon.Close();
+			adapter.Dispose();
+			myCom.Dispose();
+			myCon.Dispose();
+			return table;
+		}
+
+		/// <summary>Used for example to execute an Update. Returns the number of rows affected.</summary>
+		public int NonQ(string commands) {
+			//the code below is all highly fragile, so use caution
+			string connectionString = "Server=" + serverName + ";Database=" + databaseName + ";User ID=" + mysqlUserName + ";Password=" + mysqlPassword + ";CharSet=utf8";
+			MySqlConnection myCon;
+			myCon = new MySqlConnection(connectionString);
+			MySqlCommand myCom;
+			myCom = new MySqlCommand(commands);
+			myCom.Connection = myCon;
+			MySqlDataAdapter adapter = CreateNewAdapter(myCom);
+			myCon.Open();
+			Prepare(myCom);
+			int retVal = myCom.ExecuteNonQuery();
+			myCon.Close();
+			adapter.Dispose();
+			myCom.Dispose();
+			myCon.Dispose();
+			return retVal;
+		}
+		public int GetLastInsertID() {
+			// LAST_INSERT_ID is read through GetTable, which opens a fresh connection for this
+			// query alone.
+			string command = "SELECT LAST_INSERT_ID()";
+			DataTable table = GetTable(command);
+			// This assumes the query returns at least one row.
+			return Convert.ToInt32(table.Rows[0][0].ToString());
+		}
+
+	}
+
+
+}
