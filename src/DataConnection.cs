@@ -36,7 +36,7 @@ namespace ObdeRa {
 		private void Prepare(MySqlCommand cmd){
 			if(parameters.Count>0){
 				for(int i=0;i<parameters.Count;i++){
-					cmd.Parameters.Add("?param"+(i+1),parameters[i]);
+					cmd.Parameters.AddWithValue("?param"+(i+1),parameters[i]);
 				}
 				// The queue is cleared after binding, so the values apply to the next command
 				// only. With nothing queued, the command runs unprepared.
@@ -76,9 +76,9 @@ namespace ObdeRa {
 			Prepare(myCom);
 			DataTable table = new DataTable();
 			adapter.Fill(table);
+			myCom.Dispose();
 			myCon.Close();
 			adapter.Dispose();
-			myCom.Dispose();
 			myCon.Dispose();
 			return table;
 		}
@@ -96,9 +96,9 @@ namespace ObdeRa {
 			myCon.Open();
 			Prepare(myCom);
 			int retVal = myCom.ExecuteNonQuery();
+			myCom.Dispose();
 			myCon.Close();
 			adapter.Dispose();
-			myCom.Dispose();
 			myCon.Dispose();
 			return retVal;
 		}
