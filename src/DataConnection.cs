@@ -14,6 +14,7 @@ namespace ObdeRa {
 		private string mysqlUserName = "";
 		private string mysqlPassword = "";
 		private ArrayList parameters = new ArrayList();
+		private long lastInsertID = 0;
 
 
 		//Constructors-------------------------------------------------------------------
@@ -39,9 +40,9 @@ namespace ObdeRa {
 					cmd.Parameters.AddWithValue("?param"+(i+1),parameters[i]);
 				}
 				// The queue is cleared after binding, so the values apply to the next command
-				// only. With nothing queued, the command runs unprepared.
-				cmd.Prepare();
+				// only, even when preparing it fails. With nothing queued, the command runs unprepared.
 				parameters.Clear();
+				cmd.Prepare();
 			}
 		}
 
@@ -72,15 +73,18 @@ namespace ObdeRa {
 			myCom.Connection = myCon;
 			MySqlDataAdapter adapter = CreateNewAdapter(myCom);
 			myCon.Open();
-			// Prepare comes after Open because preparing a command needs an open connection.
-			Prepare(myCom);
-			DataTable table = new DataTable();
-			adapter.Fill(table);
-			myCom.Dispose();
-			myCon.Close();
-			adapter.Dispose();
-			myCon.Dispose();
-			return table;
+			try{
+				// Prepare comes after Open because preparing a command needs an open connection.
+				Prepare(myCom);
+				DataTable table = new DataTable();
+				adapter.Fill(table);
+				return table;
+			}finally{
+				myCom.Dispose();
+				myCon.Close();
+				adapter.Dispose();
+				myCon.Dispose();
+			}
 		}
 
 		/// <summary>Used for example to execute an Update. Returns the number of rows affected.</summary>
@@ -94,21 +98,25 @@ namespace ObdeRa {
 			myCom.Connection = myCon;
 			MySqlDataAdapter adapter = CreateNewAdapter(myCom);
 			myCon.Open();
-			Prepare(myCom);
-			int retVal = myCom.ExecuteNonQuery();
-			myCom.Dispose();
-			myCon.Close();
-			adapter.Dispose();
-			myCon.Dispose();
-			return retVal;
+			try{
+				Prepare(myCom);
+				int retVal = myCom.ExecuteNonQuery();
+				// Like LAST_INSERT_ID, kept until a later statement generates an id.
+				if(myCom.LastInsertedId>0){
+					lastInsertID=myCom.LastInsertedId;
+				}
+				return retVal;
+			}finally{
+				myCom.Dispose();
+				myCon.Close();
+				adapter.Dispose();
+				myCon.Dispose();
+			}
 		}
 		public int GetLastInsertID() {
-			// LAST_INSERT_ID is read through GetTable, which opens a fresh connection for this
-			// query alone.
-			string command = "SELECT LAST_INSERT_ID()";
-			DataTable table = GetTable(command);
-			// This assumes the query returns at least one row.
-			return Convert.ToInt32(table.Rows[0][0].ToString());
+			// Each command runs on a connection of its own, so the id of the last insert done
+			// through NonQ is kept here rather than read back with LAST_INSERT_ID.
+			return Convert.ToInt32(lastInsertID);
 		}
 
 	}

@@ -37,6 +37,8 @@ namespace ObdeRa {
 			db.AddBinaryParameter(new byte[] {1});
 			db.NonQ("INSERT INTO items (name,data) VALUES (?param1,?param2)");
 			db.NonQ("INSERT INTO items (name) VALUES ('b')");
+			db.AddBinaryParameter("a");
+			Assert.Throws<MySqlException>(() => db.GetTable("SELECT id FROM missing WHERE name=?param1"));
 			db.AddBinaryParameter("b");
 			DataTable table = db.GetTable("SELECT id FROM items WHERE name=?param1");
 			Assert.Single(table.Rows);
@@ -48,6 +50,9 @@ namespace ObdeRa {
 			db.NonQ("INSERT INTO items (name) VALUES ('a')");
 			int first = db.GetLastInsertID();
 			db.NonQ("INSERT INTO items (name) VALUES ('b')");
+			db.NonQ("UPDATE items SET name='c'");
+			// The pool drops idle connections, so the next command may run on a fresh one.
+			MySqlConnection.ClearAllPools();
 			Assert.Equal(1,first);
 			Assert.Equal(2,db.GetLastInsertID());
 		}
